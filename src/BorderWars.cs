@@ -11,10 +11,8 @@ using Microsoft.Xna.Framework.Storage;
 using BorderWars.Upgrades;
 using BorderWars.ShipBuilder;
 using BorderWars.Menus;
-using BorderWars.Gameplay;
 using System.Threading;
 using System.Diagnostics;
-using BorderWars.Levels;
 
 namespace BorderWars
 {
@@ -94,7 +92,7 @@ namespace BorderWars
         /// replaces it every frame, and a time-out overwrites it.
         /// </summary>
         string deathString = "You're dead. That's bad.";
-        Color fadeColor = Color.TransparentBlack;
+        Color fadeColor = Color.Transparent;
         #endregion
 
         #region Initialization
@@ -658,7 +656,7 @@ namespace BorderWars
                     // The fade is reset only during normal play. Once the exit is reached or time
                     // hits zero, DrawHud keeps building up fadeColor's alpha.
                     if (!level.ReachedExit && level.TimeRemaining != TimeSpan.Zero)
-                        fadeColor = Color.TransparentBlack;
+                        fadeColor = Color.Transparent;
                 }
                 level.Draw(gameTime, spriteBatch);
 
@@ -960,7 +958,7 @@ namespace BorderWars
 
             // Elements drawn with +1400 start below the screen and scroll into view as
             // upTranslation approaches 1400.
-            spriteBatch.Draw(gameTitleBackground, new Rectangle(0, 1336 - (int)upTranslation, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height + 64), new Color(1f, 1f, 1f, .5f));
+            spriteBatch.Draw(gameTitleBackground, new Rectangle(0, 1336 - (int)upTranslation, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height + 64), Color.White * .5f);
 
             spriteBatch.Draw(notebook, new Rectangle(spriteBatch.GraphicsDevice.Viewport.TitleSafeArea.Left - (int)spriteBatch.GraphicsDevice.Viewport.TitleSafeArea.Width / 4, spriteBatch.GraphicsDevice.Viewport.TitleSafeArea.Center.Y + 1400 - (int)upTranslation, (int)(2 * notebook.Width / 3f), (int)(2 * notebook.Height / 3f)), Color.White);
 
@@ -983,7 +981,7 @@ namespace BorderWars
             // logo is fully opaque for 3 seconds and then fades out by 6 seconds.
             if (menuAnimationTimer <= 6f)
             {
-                spriteBatch.Draw(logoOverlay, new Rectangle(0, 0, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height), new Color(1f,1f,1f,(6 - menuAnimationTimer)/3f));
+                spriteBatch.Draw(logoOverlay, new Rectangle(0, 0, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height), Color.White * ((6 - menuAnimationTimer)/3f));
             }
             spriteBatch.End();
         }
@@ -995,7 +993,7 @@ namespace BorderWars
             
             // The HUD strip runs from −10% to 110% of the width so its edges fall offscreen. At
             // 1280×720 it spans x −128, width 1536, height 216.
-            spriteBatch.Draw(menuBackground, new Rectangle((int)(-(spriteBatch.GraphicsDevice.Viewport.Width * .1f)), 0, (int)(spriteBatch.GraphicsDevice.Viewport.Width * 1.2f), (int)(spriteBatch.GraphicsDevice.Viewport.Height * .3f)), new Color(0, 0, 139, 192));
+            spriteBatch.Draw(menuBackground, new Rectangle((int)(-(spriteBatch.GraphicsDevice.Viewport.Width * .1f)), 0, (int)(spriteBatch.GraphicsDevice.Viewport.Width * 1.2f), (int)(spriteBatch.GraphicsDevice.Viewport.Height * .3f)), new Color(0, 0, 139) * .75f);
             // The cast to float avoids integer division. At half HP the colour is halfway between
             // red and lime.
             Color color = Color.Lerp(Color.Red, Color.Lime, (float)GameState.PlayerHP / GameState.MaxHP);
@@ -1019,8 +1017,8 @@ namespace BorderWars
             Color timeColor = (level.TimeRemaining <= WarningTime && !level.ReachedExit && (int)level.TimeRemaining.TotalSeconds % 2 != 0) ? Color.Orange : Color.LightCyan;
             GraphicsHelper.DrawString(spriteBatch, remainingTime, new Vector2(GameState.TitleSafeArea.X + GraphicsHelper.MeasureString("XXX", .7f).Width*3.3f, GameState.TitleSafeArea.Y + hpBar.Height + 20), timeColor, 0.3f, true);
 
-            Color primaryColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Missiles)?Color.Orange : Color.DarkGray);
-            Color numberColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Missiles) ? Color.LightCyan : Color.DarkGray);
+            Color primaryColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Missile)?Color.Orange : Color.DarkGray);
+            Color numberColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Missile) ? Color.LightCyan : Color.DarkGray);
 
             float hudOffset = GameState.TitleSafeArea.Left + hpBar.Width*1.4f;
 
@@ -1030,15 +1028,15 @@ namespace BorderWars
             // Each special-weapon icon is placed 1.5 icon widths after the previous one. The
             // weapon currently selected is highlighted in orange.
             hudOffset += (float)(1.5 * hudMissiles.Width);
-            primaryColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Bombs) ? Color.Orange : Color.DarkGray);
-            numberColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Bombs) ? Color.LightCyan : Color.DarkGray);
+            primaryColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Bomb) ? Color.Orange : Color.DarkGray);
+            numberColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Bomb) ? Color.LightCyan : Color.DarkGray);
 
             spriteBatch.Draw(hudBombs, new Vector2(hudOffset, GameState.TitleSafeArea.Y), primaryColor);
             GraphicsHelper.DrawString(spriteBatch, GameState.Bombs.ToString(), new Vector2(hudOffset + 1 * hudBombs.Width / 3f, GameState.TitleSafeArea.Y), numberColor, 0.8f);
 
             hudOffset += (float)(1.5 * hudBombs.Width);
-            primaryColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Boosts) ? Color.Orange : Color.DarkGray);
-            numberColor = ((GameState.CurrentSpecialWeapon == SpecialWeapons.Boosts) ? Color.LightCyan : Color.DarkGray);
+            primaryColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Boost) ? Color.Orange : Color.DarkGray);
+            numberColor = ((GameState.CurrentSpecialWeapon == (int)GameState.SpecialWeaponTypes.Boost) ? Color.LightCyan : Color.DarkGray);
 
             spriteBatch.Draw(hudBoosts, new Vector2(hudOffset, GameState.TitleSafeArea.Y), primaryColor);
             GraphicsHelper.DrawString(spriteBatch, GameState.Boosts.ToString(), new Vector2(hudOffset + 1 * hudBoosts.Width / 3f, GameState.TitleSafeArea.Y), numberColor, 0.8f);
@@ -1098,7 +1096,7 @@ namespace BorderWars
                     {
                         // The music is switched only on the first frame of the fade, while
                         // fadeColor is still fully transparent, so the song is started once.
-                        if (fadeColor == Color.TransparentBlack)
+                        if (fadeColor == Color.Transparent)
                         {
                             MediaPlayer.Stop();
                             MediaPlayer.IsRepeating = false;
@@ -1126,7 +1124,7 @@ namespace BorderWars
                     }
                     else
                     {
-                        if (fadeColor == Color.TransparentBlack)
+                        if (fadeColor == Color.Transparent)
                         {
                             MediaPlayer.Stop();
                             MediaPlayer.IsRepeating = false;
@@ -1171,7 +1169,7 @@ namespace BorderWars
             // The pause panel starts at 28% of the screen height, which is 201 pixels at 720.
             int top = (int)(spriteBatch.GraphicsDevice.Viewport.Height * .28f);
 
-            spriteBatch.Draw(GraphicsHelper.Primitive, new Rectangle(0, 0, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height), new Color(192, 192, 192, 192));
+            spriteBatch.Draw(GraphicsHelper.Primitive, new Rectangle(0, 0, spriteBatch.GraphicsDevice.Viewport.Width, spriteBatch.GraphicsDevice.Viewport.Height), new Color(192, 192, 192) * .75f);
             spriteBatch.Draw(GraphicsHelper.Dialogue, new Rectangle(GameState.TitleSafeArea.Left, top, GameState.TitleSafeArea.Width, (int)(GameState.TitleSafeArea.Bottom - spriteBatch.GraphicsDevice.Viewport.Height * .3f)), new Color(192, 192, 192, 255));
 
             GraphicsHelper.DrawString(spriteBatch, "Game Paused", new Vector2(GameState.TitleSafeArea.Center.X - GraphicsHelper.MeasureString("Game Paused", .6f).Width / 2, top + 50), Color.DarkBlue, .55f, true);

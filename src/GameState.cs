@@ -42,6 +42,16 @@ namespace BorderWars
             Credits,
             GameExit
         }
+
+        /// <summary>
+        /// The values of CurrentSpecialWeapon, in the order the selection moves through them.
+        /// </summary>
+        public enum SpecialWeaponTypes
+        {
+            Missile,
+            Bomb,
+            Boost
+        }
         #endregion
 
 

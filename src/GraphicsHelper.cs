@@ -233,7 +233,7 @@ namespace BorderWars
             return new TextureString(str, txts.ToArray());
         }
         // Draws a texture string to the screen
-        public static void DrawString(SpriteBatch spriteBatch, string str, Vector2 position, Color color, float scale, bool bold)
+        public static void DrawString(SpriteBatch spriteBatch, string str, Vector2 position, Color color, float scale, bool bold = false)
         {
             Vector2 currentPosition = position;
             for (int i = 0; i < str.Length; i++)

@@ -1494,8 +1494,8 @@ namespace BorderWars
             // The world pass translates by -cameraPosition to turn world coordinates into screen
             // ones. With Deferred sorting, later draws cover earlier ones: tiles, items, player
             // shots, enemy shots, player, enemies, then effects.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                SaveStateMode.None, cameraTransform);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend,
+                transformMatrix: cameraTransform);
             // Draw tiles
             DrawTiles(gameTime, spriteBatch);
             // Draw items

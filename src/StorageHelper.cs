@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;

@@ -81,11 +81,11 @@ namespace BorderWars.Enemies
         protected override void DoAttack()
         {
             SoundHelper.EnemyAttack3.Play();
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 0, 1.0f), position);
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 128, 1.0f), position - new Vector2(0,20));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, -128, 1.0f), position + new Vector2(0, 20));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 256, 1.0f), position);
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, -256, 1.0f), position);
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 0, 1.0f), position);
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 128, 1.0f), position - new Vector2(0,20));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, -128, 1.0f), position + new Vector2(0, 20));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 256, 1.0f), position);
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, -256, 1.0f), position);
         }
 
         public override void InflictDamage(int damage)
@@ -147,9 +147,9 @@ namespace BorderWars.Enemies
         {
             // Moves at double speed while exposed or fleeing.
             if (currentShield < 0 || fleeing || currentShield >= 3)
-                moveForce = 512;
+                e = 512;
             else
-                moveForce = 256;
+                e = 256;
 
             if (fleeing)
             {

@@ -50,11 +50,11 @@ namespace BorderWars.Enemies
         {
             // Five shots fanning from straight ahead to ±256 vertical speed, fired from the left
             // edge of the sprite.
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 0, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 128, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, -128, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, 256, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
-            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024, -256, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 0, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 128, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, -128, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, 256, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
+            level.EnemyFire(new ProjectileState(GraphicsHelper.EnemyGun3, 20, -1024f, -256, 1), position - new Vector2(runAnimation.FrameWidth / 2f, 0));
         }
 
         /// <summary>

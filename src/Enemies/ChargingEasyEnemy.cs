@@ -29,7 +29,7 @@ namespace BorderWars.Enemies
 
             if (IsOnScreen())
             {
-                position.X -= speed * timeDelta;
+                position.X -= Speed * timeDelta;
                 // yDirection true moves up at 128 px/s (factor 1 - 2 = -1); false moves down (+1).
                 position.Y += 128 * timeDelta * ((1 + Convert.ToInt16(yDirection) * -2));
 

@@ -48,7 +48,7 @@ namespace BorderWars.Enemies
             if (IsOnScreen())
             {
                 // Moves left at the speed set by the base constructor, 512 pixels per second.
-                position.X -= speed * elapsed;
+                position.X -= Speed * elapsed;
                 if ((attackDelay -= elapsed) <= 0)
                 {
                     attackDelay = 1.0f;

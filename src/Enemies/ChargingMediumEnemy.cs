@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 #endregion
 
@@ -36,7 +35,7 @@ namespace BorderWars.Enemies
 
 			if (this.IsOnScreen())
 			{
-				position.X -= speed * dt;
+				position.X -= Speed * dt;
 
 				// Counts down only while on screen; the clamp above still keeps the value inside 0
 				// to 2 while off screen.

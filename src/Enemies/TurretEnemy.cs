@@ -35,7 +35,7 @@ namespace BorderWars.Enemies
 			// roll.
 			if (GameState.Random.Next(0, 10) < 2)
 			{
-				level.CreateItem(new BorderWars.Items.HealthPickup(level, position));
+				level.CreateItem(new Items.HealthPickup(level, position));
 			}
 			return base.DeathEffects();
 		}

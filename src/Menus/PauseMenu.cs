@@ -166,7 +166,7 @@ namespace BorderWars.Menus
                 scale = 0.4f - (scale * 0.08f);
 
                 //the color fades between light cyan to transparent blue when the distance between the nodes and the selected condition increases.
-                textColor = Color.Lerp(Color.LightCyan, new Color(0, 0, 255, 64), Math.Abs(this.index - i) / 2.0f);
+                textColor = Color.Lerp(Color.LightCyan, new Color(0, 0, 255) * 0.25f, Math.Abs(this.index - i) / 2.0f);
 
                 MenuOption currentValue;
                 if (i == -2)

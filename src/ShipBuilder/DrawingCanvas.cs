@@ -117,7 +117,7 @@ namespace BorderWars.ShipBuilder
             // time.
             for (int x = 0; x < width * height; x++)
             {
-                blankCanvas[x] = Color.TransparentWhite;
+                blankCanvas[x] = Color.Transparent;
             }
 
             points = new List<Point>();
@@ -285,7 +285,7 @@ namespace BorderWars.ShipBuilder
 
         public void ClearPoint(Point point)
         {
-            drawPoint(point, Color.TransparentWhite);
+            drawPoint(point, Color.Transparent);
         }
 
         /// <summary>

@@ -558,7 +558,7 @@ namespace BorderWars.ShipBuilder
 
       // The pencil draws continuously while A is held, tracked by the down and up handlers. All
       // other tools act once per A press.
-      if (currentTool == Tools.Draw)
+      if (currentTool == Tools.Pencil)
       {
         InputHelper.OnAButtonDown = new ButtonEventAction(() =>
         {
@@ -633,7 +633,7 @@ namespace BorderWars.ShipBuilder
 
     private void DrawCursor(SpriteBatch spriteBatch)
     {
-      Color transparency = new Color(new Vector4(1.0f, 1.0f, 1.0f, 0.8f));
+      Color transparency = Color.White * 0.8f;
       float scale = canvas.CursorSize;
 
       //draw cursor
@@ -644,7 +644,7 @@ namespace BorderWars.ShipBuilder
 
     private void DrawPatternCursor(SpriteBatch spriteBatch)
     {
-      Color transparency = new Color(new Vector4(1.0f, 1.0f, 1.0f, 0.8f));
+      Color transparency = Color.White * 0.8f;
 
       spriteBatch.Draw(patterns[currentPattern], new Vector2((canvasPosition.X + canvas.Cursor.X) - patterns[currentPattern].Width / 2f,
         (canvasPosition.Y + canvas.Cursor.Y) - patterns[currentPattern].Height / 2f),
@@ -653,7 +653,7 @@ namespace BorderWars.ShipBuilder
 
     private void ShowPoint(SpriteBatch spriteBatch, Point point)
     {
-      Color transparency = new Color(1.0f, 1.0f, 1.0f, 0.8f);
+      Color transparency = Color.White * 0.8f;
       // Scales the primitive to the brush diameter (twice CursorOffset) in both axes, so the
       // marker matches the stroke width.
       Vector2 scale = new Vector2(canvas.CursorOffset * 2, canvas.CursorOffset * 2);
@@ -663,7 +663,7 @@ namespace BorderWars.ShipBuilder
 
     private void ShowLine(SpriteBatch spriteBatch, Point start, Point end)
     {
-      Color transparency = new Color(1.0f, 1.0f, 1.0f, 0.8f);
+      Color transparency = Color.White * 0.8f;
       float x = end.X - start.X;
       float y = end.Y - start.Y;
       float angle;
@@ -740,10 +740,10 @@ namespace BorderWars.ShipBuilder
                       new Rectangle((int)(canvasPosition.X + (GameState.PlayerLocalBounds.X / 64f) * 512),
                                    (int)(canvasPosition.Y + (GameState.PlayerLocalBounds.Y / 64f) * 512),
                                    256, 128),
-                      new Color((byte)255, (byte)0, (byte)0, (byte)64));
+                      new Color((byte)255, (byte)0, (byte)0) * 0.25f);
 
-      Color transparency = new Color(new Vector4(1.0f, 1.0f, 1.0f, 0.8f));
-      if (currentTool == Tools.Draw)
+      Color transparency = Color.White * 0.8f;
+      if (currentTool == Tools.Pencil)
       {
         DrawCursor(spriteBatch);
 

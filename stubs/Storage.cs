@@ -1,0 +1,47 @@
+// Stand-in for Microsoft.Xna.Framework.Storage, the Xbox 360 storage device, which MonoGame does not
+// have. Only the members the game calls: the device is this machine's disk, a container is a folder
+// <LocalApplicationData>/BorderWars/<container name>, and the title location is the program's folder.
+using System;
+using System.IO;
+
+namespace Microsoft.Xna.Framework.Storage
+{
+    public class StorageDevice
+    {
+        public bool IsConnected
+        {
+            get { return true; }
+        }
+
+        public StorageContainer OpenContainer(string titleName)
+        {
+            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BorderWars", titleName);
+            Directory.CreateDirectory(path);
+            return new StorageContainer(path);
+        }
+    }
+
+    public class StorageContainer : IDisposable
+    {
+        readonly string path;
+
+        public StorageContainer(string path)
+        {
+            this.path = path;
+        }
+
+        public string Path
+        {
+            get { return path; }
+        }
+
+        public static string TitleLocation
+        {
+            get { return AppContext.BaseDirectory; }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
