@@ -13,9 +13,29 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// </summary>
     public class GamerServicesComponent : GameComponent
     {
+        Controller controller;
+
         public GamerServicesComponent(Game game)
             : base(game)
         {
+        }
+
+        /// <summary>
+        /// Attaches the controller stand-in to the SDL that the Game constructor started.
+        /// </summary>
+        public override void Initialize()
+        {
+            controller = new Controller();
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Sets the controller from the keyboard, for the game to read next frame.
+        /// </summary>
+        public override void Update(GameTime gameTime)
+        {
+            controller.Update();
+            base.Update(gameTime);
         }
     }
 
