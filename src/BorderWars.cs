@@ -210,7 +210,7 @@ namespace BorderWars
             {
                 this.LoadContentThread();
             };
-            Thread thread = new Thread(start);
+            Thread thread = new Thread(() => { try { start(); } catch (Exception e) { Console.WriteLine("LOADER: " + e); } });
 
             thread.Start();
         }
@@ -221,6 +221,7 @@ namespace BorderWars
         protected override void Update(GameTime gameTime)
         {
             InputHelper.Update(gameTime);
+            StorageHelper.Update();
 
             if (GameState.CurrentScreen == GameState.Screens.Game)
             {

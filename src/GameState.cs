@@ -588,12 +588,18 @@ namespace BorderWars
         {
             // The controller in use is kept across a load because it is not serialized.
             state.activeController = instance.activeController;
+            // So is the player's image, which the load then fills from its own file.
+            state.playerImage = instance.playerImage;
             instance = state;
         }
 
         public static void Reset(SpriteBatch spriteBatch)
         {
-            PlayerImage = GraphicsHelper.DefaultShip;
+            // Each new game draws on its own copy of the default ship.
+            Color[] ship = new Color[GraphicsHelper.DefaultShip.Width * GraphicsHelper.DefaultShip.Height];
+            GraphicsHelper.DefaultShip.GetData<Color>(ship);
+            PlayerImage = new Texture2D(spriteBatch.GraphicsDevice, GraphicsHelper.DefaultShip.Width, GraphicsHelper.DefaultShip.Height);
+            PlayerImage.SetData<Color>(ship);
             
             // Fixed seed, so every new game gets the same random sequence.
             Random = new Random(459638);

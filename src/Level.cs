@@ -423,7 +423,7 @@ namespace BorderWars
 
                 // Death Gateway
                 case 'N':
-                    return LoadEnemyTile(new DeathGatewayEnemy(this, GetBounds(x,y).GetBottomCenter()));
+                    return LoadEnemyTile(new DeathGatewayEnemy(this, GetBounds(x,y).GetBottomCenter(), x, y));
 
                 // Boss1
                 case 'P':
@@ -1321,7 +1321,8 @@ namespace BorderWars
 
             Rectangle boundingRect2 = new Rectangle((int)firingPosition2.X, (int)firingPosition2.Y,
                 effect.Rectangle.Width, effect.Rectangle.Height);
-            foreach (Enemy n in enemies)
+            // A copy, since a boss's death may clear the list (Boss0).
+            foreach (Enemy n in enemies.ToArray())
             {
                 if (boundingRect.Intersects(n.AttackBoundingRectangle) && n.IsActive)
                 {
@@ -1350,7 +1351,7 @@ namespace BorderWars
             // A bomb deals a flat 100 damage to every active enemy whose attack rectangle meets a
             // 256-pixel radius, on screen or not. AttackPower does not scale it.
             Circle boundingCircle = new Circle(position, 256);
-            foreach (Enemy n in enemies)
+            foreach (Enemy n in enemies.ToArray())
             {
                 if (n.IsActive && boundingCircle.Intersects(n.AttackBoundingRectangle))
                     n.InflictDamage(100);

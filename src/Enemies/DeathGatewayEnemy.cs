@@ -21,7 +21,7 @@ namespace BorderWars.Enemies
         /// <summary>
         /// Shifted by half a 32 x 24 tile (16, 12).
         /// </summary>
-        public DeathGatewayEnemy(Level level, Vector2 position)
+        public DeathGatewayEnemy(Level level, Vector2 position, int x, int y)
             : base(level, position + new Vector2(16f, 12f), "GatewayEnemy", int.MaxValue, 0, 0)
         {
             opening = new Animation(GameState.Content.Load<Texture2D>("Sprites/GatewayEnemy/Open"), 0.1f, false, 5);
@@ -30,6 +30,8 @@ namespace BorderWars.Enemies
 
             collisionDamage = 0;
             points = 35;
+
+            tilePosition = new Point(x, y);
         }
 
         /// <summary>
