@@ -73,6 +73,63 @@ namespace BorderWars.Tests
             return condition();
         }
 
+        /// <summary>
+        /// A private field of the game's own objects, read or written for a test's look inside.
+        /// </summary>
+        public static T Get<T>(object owner, string field)
+        {
+            return (T)FieldOf(owner, field).GetValue(owner);
+        }
+
+        public static void Set(object owner, string field, object value)
+        {
+            FieldOf(owner, field).SetValue(owner, value);
+        }
+
+        static FieldInfo FieldOf(object owner, string field)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                    return info;
+            }
+            throw new MissingFieldException(owner.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// Back to the main menu, with no handler of another screen left bound.
+        /// </summary>
+        public static void ToMainMenu()
+        {
+            Game.Paused = false;
+            GameState.CurrentScreen = GameState.Screens.MainMenu;
+            InputHelper.Reset();
+            Frames(2);
+        }
+
+        /// <summary>
+        /// Moves the main menu's highlight to an entry (0 New Game, 1 Continue, 2 Arcade Mode,
+        /// 3 Credits, 4 Exit) with the stick, and selects it with A.
+        /// </summary>
+        public static void Choose(int entry)
+        {
+            ToMainMenu();
+            object menu = Get<object>(Game, "mainMenu");
+            while (Get<int>(menu, "index") != entry)
+                Press(Keys.Down);
+            Press(Keys.Space);
+        }
+
+        /// <summary>
+        /// New Game from the main menu, through the storage device select, to the ship builder.
+        /// </summary>
+        public static void NewGame()
+        {
+            Choose(0);
+            Until(() => GameState.CurrentScreen == GameState.Screens.ShipBuilder);
+        }
+
         public static void Hold(Keys key)
         {
             Key(key, true);

@@ -17,6 +17,21 @@ namespace BorderWars.Tests
         }
 
         [Fact]
+        public void NewGameStartsAFreshGameInTheShipBuilder()
+        {
+            GameThread.Run(() =>
+            {
+                GameState.Points = 1234;
+                Play.NewGame();
+                Assert.Equal(GameState.Screens.ShipBuilder, GameState.CurrentScreen);
+                Assert.Equal(5, GameState.Lives);
+                Assert.Equal(100, GameState.PlayerHP);
+                Assert.Equal(0, GameState.Points);
+                Assert.Equal(0, GameState.CurrentLevelIndex);
+            });
+        }
+
+        [Fact]
         public void TheKeyboardPlaysTheControllerStandIn()
         {
             GameThread.Run(() =>
