@@ -404,9 +404,10 @@ namespace BorderWars
                     InputHelper.OnBButtonPressed = delegate
                     {
                         result = StorageHelper.StorageResult.InProgress;
-                        // Index values below 16 continue to the next stage title. Any higher index
-                        // goes to the credits, matching the end-of-game path in HandleInput.
-                        if (GameState.CurrentLevelIndex < 16)
+                        // Index values up to 16, the last level, continue to the next stage title.
+                        // Any higher index goes to the credits, matching the end-of-game path in
+                        // HandleInput.
+                        if (GameState.CurrentLevelIndex <= 16)
                             GameState.CurrentScreen = GameState.Screens.LevelTitle;
                         else
                             GameState.CurrentScreen = GameState.Screens.Credits;
