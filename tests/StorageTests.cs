@@ -25,9 +25,8 @@ namespace BorderWars.Tests
         [Fact]
         public void NewGameSelectsTheDeviceAndReadsTheCompletionRecord()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     WriteCompletionRecord();
@@ -51,9 +50,8 @@ namespace BorderWars.Tests
         [Fact]
         public void NewGameWithoutADeviceOffersReselectOrPlayingWithoutSaving()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     StorageDevice.Connected = false;
@@ -89,7 +87,7 @@ namespace BorderWars.Tests
         [Fact]
         public void TheShipBuilderSavesTheGameAndTheShipImageBeforeTheFirstLevel()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
                 Play.NewGame();
                 Remove("Saved Game");
@@ -112,9 +110,8 @@ namespace BorderWars.Tests
         [Fact]
         public void OnlyEveryFourthLevelIsSavedAndArcadeSavesOnlyTheFirst()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     Play.NewGame();
@@ -126,7 +123,6 @@ namespace BorderWars.Tests
                 finally
                 {
                     GameState.Arcade = false;
-                    Play.ToMainMenu();
                 }
             });
         }
@@ -134,9 +130,8 @@ namespace BorderWars.Tests
         [Fact]
         public void AFailedSaveOffersReselectOrPlayingOnWithoutSavingEvenBeforeTheLastLevel()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     // A file where the save's folder should be: the save fails.
@@ -173,7 +168,7 @@ namespace BorderWars.Tests
         [Fact]
         public void GameOverLoadRestoresTheStateTheUpgradesTheShipAndTheLevel()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
                 Play.NewGame();
                 GameState.Points = 4321;
@@ -224,9 +219,8 @@ namespace BorderWars.Tests
         [Fact]
         public void ContinueLoadsTheSavedGameInTheFullVersion()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     Play.NewGame();
@@ -251,7 +245,7 @@ namespace BorderWars.Tests
         [Fact]
         public void AFailedLoadOffersReselectOrANewGame()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
                 Play.NewGame();
                 GameState.Points = 4321;
@@ -288,9 +282,8 @@ namespace BorderWars.Tests
         [Fact]
         public void CompletingTheLastLevelUnlocksArcadeSavesTheRecordAndRollsTheCredits()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     ForgetCompletion();
@@ -307,7 +300,6 @@ namespace BorderWars.Tests
                 finally
                 {
                     ForgetCompletion();
-                    Play.ToMainMenu();
                 }
             });
         }
@@ -315,9 +307,8 @@ namespace BorderWars.Tests
         [Fact]
         public void ARemovedDeviceIsForgottenSoLockedArcadeReadsTheRecordAgain()
         {
-            GameThread.Run(() =>
+            InGame(() =>
             {
-                Play.ToMainMenu();
                 try
                 {
                     WriteCompletionRecord();
@@ -337,12 +328,30 @@ namespace BorderWars.Tests
                 {
                     StorageDevice.Connected = true;
                     ForgetCompletion();
-                    Play.ToMainMenu();
                 }
             });
         }
 
         #region Helpers
+
+        /// <summary>
+        /// A test on the game's thread, from the main menu and back to it.
+        /// </summary>
+        static void InGame(Action test)
+        {
+            GameThread.Run(() =>
+            {
+                Play.ToMainMenu();
+                try
+                {
+                    test();
+                }
+                finally
+                {
+                    Play.ToMainMenu();
+                }
+            });
+        }
 
         static readonly Type storageHelper = typeof(BorderWars).Assembly.GetType("BorderWars.StorageHelper");
 
