@@ -452,8 +452,8 @@ namespace BorderWars.ShipBuilder
       // Maps the 512-pixel canvas cursor onto the 64-pixel ship image (512 / 64 = 8 canvas pixels
       // per ship pixel), then subtracts half of the 32x16 hit box so the box centres on the
       // cursor. For example, a cursor at (256, 256) gives x = 32 - 16 = 16 and y = 32 - 8 = 24.
-      int x = (int)((canvas.Cursor.X / 512) * 64 - 16);
-      int y = (int)((canvas.Cursor.Y / 512) * 64 - 8);
+      int x = (int)((canvas.Cursor.X / 512f) * 64 - 16);
+      int y = (int)((canvas.Cursor.Y / 512f) * 64 - 8);
 
       // The clamp keeps the 32x16 box inside the 64x64 image: x can be at most 64 - 32 = 32 and y
       // at most 64 - 16 = 48.
