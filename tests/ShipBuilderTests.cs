@@ -10,8 +10,16 @@ using BorderWars.Upgrades;
 namespace BorderWars.Tests
 {
     [Collection("Game")]
-    public class ShipBuilderTests
+    public class ShipBuilderTests : IDisposable
     {
+        /// <summary>
+        /// Each test ends at the main menu, where the other tests expect the game.
+        /// </summary>
+        public void Dispose()
+        {
+            GameThread.Run(() => Play.ToMainMenu());
+        }
+
         [Fact]
         public void ThePencilDrawsWithTheStickAndStartConfirmsTheShipToTheSaveScreen()
         {
@@ -133,7 +141,6 @@ namespace BorderWars.Tests
                 finally
                 {
                     GameState.Arcade = false;
-                    Play.ToMainMenu();
                 }
             });
         }

@@ -8,8 +8,16 @@ using BorderWars.Upgrades;
 namespace BorderWars.Tests
 {
     [Collection("Game")]
-    public class StoreTests
+    public class StoreTests : IDisposable
     {
+        /// <summary>
+        /// Each test ends at the main menu, where the other tests expect the game.
+        /// </summary>
+        public void Dispose()
+        {
+            GameThread.Run(() => Play.ToMainMenu());
+        }
+
         [Fact]
         public void BuyingSpendsPointsAppliesTheUpgradeAndOffersItsNextTier()
         {
@@ -81,6 +89,8 @@ namespace BorderWars.Tests
 
                 Assert.Equal(GameState.Screens.Store, GameState.CurrentScreen);
                 Assert.Equal(0, GameState.AttackDefense);
+                // Out as the player leaves, which puts the store's cursor back on top.
+                Play.Press(Keys.Enter);
             });
         }
 
