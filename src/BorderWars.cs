@@ -548,6 +548,7 @@ namespace BorderWars
                         else
                         {
                             ReloadCurrentLevel();
+                            GameState.CurrentScreen = GameState.Screens.LevelLoading;
                         }
                     }
                 }
