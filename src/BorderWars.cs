@@ -549,6 +549,7 @@ namespace BorderWars
                         else
                         {
                             ReloadCurrentLevel();
+                            GameState.CurrentScreen = GameState.Screens.LevelLoading;
                         }
                     }
                 }
