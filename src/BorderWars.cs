@@ -535,7 +535,7 @@ namespace BorderWars
                         // Index 16 is treated as the final stage. The index is bumped to 17 so the
                         // credits and save logic see the game as finished. Arcade mode is unlocked
                         // before the completion record is saved.
-                        if (GameState.CurrentLevelIndex == 16)
+                        if (GameState.CurrentLevelIndex == 16 && level.ReachedExit)
                         {
                             GameState.CurrentLevelIndex++;
                             GameState.ArcadeAvailable = true;
