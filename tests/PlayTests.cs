@@ -252,6 +252,51 @@ namespace BorderWars.Tests
                     yield return effect;
         }
 
+        /// <summary>
+        /// A pixel of the frame just drawn.
+        /// </summary>
+        static Color Pixel(float x, float y)
+        {
+            Color[] pixel = new Color[1];
+            Play.Game.GraphicsDevice.GetBackBufferData(new Rectangle((int)x, (int)y, 1, 1), pixel, 0, 1);
+            return pixel[0];
+        }
+
+        [Fact]
+        public void TheHudLightsTheSelectedWeaponAndBlinksTheTimerInTheLast30Seconds()
+        {
+            GameThread.Run(() =>
+            {
+                InLevel();
+                Hover();
+                GameState.Missiles = 1;
+                Play.Press(Keys.E);
+                // Where DrawHud puts the missile icon and the timer's first letter.
+                Rectangle safe = GameState.TitleSafeArea;
+                Texture2D hpBar = Play.Get<Texture2D>(Play.Game, "hpBar");
+                Rectangle xxx = (Rectangle)typeof(Level).Assembly.GetType("BorderWars.GraphicsHelper").GetMethod("MeasureString").Invoke(null, new object[] { "XXX", .7f });
+                Vector2 missiles = new Vector2(safe.Left + hpBar.Width * 1.4f + 2, safe.Y + 60);
+                Vector2 timer = new Vector2(safe.X + xxx.Width * 3.3f + 3, safe.Y + hpBar.Height + 20 + 3);
+
+                Play.Set(Level, "timeRemaining", TimeSpan.FromSeconds(45.9));
+                Play.Frame();
+                Assert.Equal(Color.Orange, Pixel(missiles.X, missiles.Y));
+                Assert.Equal(Color.LightCyan, Pixel(timer.X, timer.Y));
+                // Under 30 s the timer is orange on odd seconds.
+                Play.Set(Level, "timeRemaining", TimeSpan.FromSeconds(25.9));
+                Play.Frame();
+                Assert.Equal(Color.Orange, Pixel(timer.X, timer.Y));
+                Play.Set(Level, "timeRemaining", TimeSpan.FromSeconds(24.9));
+                Play.Frame();
+                Assert.Equal(Color.LightCyan, Pixel(timer.X, timer.Y));
+
+                // With none selected the icon is grey.
+                GameState.Missiles = 0;
+                Play.Frame();
+                Assert.Equal(Color.DarkGray, Pixel(missiles.X, missiles.Y));
+            });
+        }
+
         [Fact]
         public void HoldingYTakesNotesForPoints()
         {
