@@ -467,20 +467,25 @@ namespace BorderWars.Tests
             });
         }
 
-        [Fact]
-        public void AfterTimeUpAWaitsOnTryAgainForTheReloadedLevel()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(16)]
+        public void AfterTimeUpAWaitsOnTryAgainForTheReloadedLevel(int index)
         {
             GameThread.Run(() =>
             {
                 InLevel();
+                // On the last level too: a time-out there is no completion.
+                GameState.CurrentLevelIndex = index;
                 Level dead = Level;
                 Play.Set(Level, "timeRemaining", TimeSpan.FromSeconds(0.1));
                 Assert.True(Play.Until(() => !Level.Player.IsAlive, 30));
                 // A during the fade reloads the level; the game must not play it before it is
                 // loaded.
                 Play.Hold(Keys.Space);
-                Play.Frames(3);
+                Play.Until(() => Level != dead || GameState.CurrentScreen != GameState.Screens.Game, 30);
                 Assert.Equal(GameState.Screens.LevelLoading, GameState.CurrentScreen);
+                Assert.Equal(index, GameState.CurrentLevelIndex);
                 Assert.NotSame(dead, Level);
                 Play.Release(Keys.Space);
                 Assert.True(Play.Until(() => Level.IsLoaded));
