@@ -1,0 +1,193 @@
+using BorderWars.Menus;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Xunit;
+
+namespace BorderWars.Tests
+{
+    /// <summary>
+    /// The pause menu of a running level: Start pauses, and every way back sets the music again.
+    /// </summary>
+    [Collection("Game")]
+    public class PauseTests
+    {
+        const int Controls = 0, QuitToMenu = 1, ExitGame = 2, Resume = 3;
+
+        static PauseMenu Menu
+        {
+            get { return Play.Get<PauseMenu>(Play.Game, "pauseMenu"); }
+        }
+
+        /// <summary>
+        /// A new game played into its first level: the ship builder saved and left with Start and
+        /// A, the save, and A on the stage title.
+        /// </summary>
+        static void ToLevel()
+        {
+            MediaPlayer.Volume = 1f;
+            Play.NewGame();
+            Assert.Equal(GameState.Screens.ShipBuilder, GameState.CurrentScreen);
+            Play.Set(Play.Get<ShipBuilder.ShipBuilder>(Play.Game, "shipBuilder"), "inWelcome", false);
+            Play.Frames(2);
+            Play.Press(Keys.Enter);
+            Play.Press(Keys.Space);
+            Assert.True(Play.Until(() => GameState.CurrentScreen == GameState.Screens.LevelTitle));
+            Assert.True(Play.Until(() => GameState.CurrentLevel.IsLoaded && Play.Get<float>(Play.Game, "transitionTimer") <= 0, 1800));
+            Play.Press(Keys.Space);
+            Assert.Equal(GameState.Screens.Game, GameState.CurrentScreen);
+        }
+
+        static void Pause()
+        {
+            Play.Press(Keys.Enter);
+            Assert.True(Play.Game.Paused);
+            Assert.Equal(.25f, MediaPlayer.Volume);
+        }
+
+        /// <summary>
+        /// Moves the pause menu's highlight with the stick and selects with A.
+        /// </summary>
+        static void Choose(int entry)
+        {
+            while (Play.Get<int>(Menu, "index") != entry)
+                Play.Press(Keys.Down);
+            Play.Press(Keys.Space);
+        }
+
+        static void Leave()
+        {
+            Play.Set(Play.Game, "exitTimer", 5f);
+            GameState.CurrentLevel.ShowControls = false;
+            GameState.CurrentLevel.ConfirmExitGame = false;
+            GameState.CurrentLevel.ConfirmExitToMenu = false;
+            Play.ToMainMenu();
+            MediaPlayer.Volume = 1f;
+        }
+
+        [Fact]
+        public void StartPausesTheLevelWithTheMusicAtAQuarterAndStartResumes()
+        {
+            GameThread.Run(() =>
+            {
+                try
+                {
+                    ToLevel();
+                    Pause();
+                    System.TimeSpan left = GameState.CurrentLevel.TimeRemaining;
+                    Play.Frames(30);
+                    Assert.Equal(left, GameState.CurrentLevel.TimeRemaining);
+
+                    Play.Press(Keys.Enter);
+                    Assert.False(Play.Game.Paused);
+                    Assert.Equal(1f, MediaPlayer.Volume);
+                    Play.Frames(5);
+                    Assert.True(GameState.CurrentLevel.TimeRemaining < left);
+                }
+                finally
+                {
+                    Leave();
+                }
+            });
+        }
+
+        [Fact]
+        public void TheControlsPanelOpensFromThePauseMenuAndBClosesIt()
+        {
+            GameThread.Run(() =>
+            {
+                try
+                {
+                    ToLevel();
+                    Pause();
+                    Choose(Controls);
+                    Assert.True(GameState.CurrentLevel.ShowControls);
+                    Play.Press(Keys.B);
+                    Assert.False(GameState.CurrentLevel.ShowControls);
+                    Assert.True(Play.Game.Paused);
+                }
+                finally
+                {
+                    Leave();
+                }
+            });
+        }
+
+        [Fact]
+        public void QuitToTheMenuAsksFirstAndRestoresTheMusic()
+        {
+            GameThread.Run(() =>
+            {
+                try
+                {
+                    ToLevel();
+                    Pause();
+                    Choose(QuitToMenu);
+                    Assert.True(GameState.CurrentLevel.ConfirmExitToMenu);
+                    Play.Press(Keys.B);
+                    Assert.False(GameState.CurrentLevel.ConfirmExitToMenu);
+                    Assert.Equal(GameState.Screens.Game, GameState.CurrentScreen);
+
+                    Choose(QuitToMenu);
+                    Play.Press(Keys.Space);
+                    Assert.Equal(GameState.Screens.MainMenu, GameState.CurrentScreen);
+                    Assert.False(Play.Game.Paused);
+                    Assert.Equal(1f, MediaPlayer.Volume);
+                }
+                finally
+                {
+                    Leave();
+                }
+            });
+        }
+
+        [Fact]
+        public void ExitGameAsksFirstAndOpensTheExitScreenWithTheMusicRestored()
+        {
+            GameThread.Run(() =>
+            {
+                try
+                {
+                    // The closing itself would end the shared game: the count starts far from zero.
+                    Play.Set(Play.Game, "exitTimer", 600f);
+                    ToLevel();
+                    Pause();
+                    Choose(ExitGame);
+                    Assert.True(GameState.CurrentLevel.ConfirmExitGame);
+                    Play.Press(Keys.Space);
+                    Assert.Equal(GameState.Screens.GameExit, GameState.CurrentScreen);
+                    Assert.False(Play.Game.Paused);
+                    Assert.Equal(1f, MediaPlayer.Volume);
+                }
+                finally
+                {
+                    Leave();
+                }
+            });
+        }
+
+        [Fact]
+        public void ResumeAndBUnpauseWithTheMusicRestored()
+        {
+            GameThread.Run(() =>
+            {
+                try
+                {
+                    ToLevel();
+                    Pause();
+                    Choose(Resume);
+                    Assert.False(Play.Game.Paused);
+                    Assert.Equal(1f, MediaPlayer.Volume);
+
+                    Pause();
+                    Play.Press(Keys.B);
+                    Assert.False(Play.Game.Paused);
+                    Assert.Equal(1f, MediaPlayer.Volume);
+                }
+                finally
+                {
+                    Leave();
+                }
+            });
+        }
+    }
+}
