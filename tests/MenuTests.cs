@@ -112,6 +112,7 @@ namespace BorderWars.Tests
         {
             GameThread.Run(() =>
             {
+                float animation = Play.Get<float>(Play.Game, "menuAnimationTimer");
                 try
                 {
                     Play.ToMainMenu();
@@ -129,6 +130,7 @@ namespace BorderWars.Tests
                 finally
                 {
                     Play.Set(Play.Game, "isLoaded", true);
+                    Play.Set(Play.Game, "menuAnimationTimer", animation);
                     Play.ToMainMenu();
                 }
             });
