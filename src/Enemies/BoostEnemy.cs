@@ -55,6 +55,11 @@ namespace BorderWars.Enemies
                     xSpeed = MathHelper.Clamp(xSpeed * 1.35f, 64f, speed);
                     ySpeed = MathHelper.Clamp(ySpeed / 1.2f, 64f, speed);
                 }
+                if (attackDelay <= 0)
+                {
+                    attackDelay = 2.0f;
+                    DoAttack();
+                }
             }
 
             base.Update(gameTime);
