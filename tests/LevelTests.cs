@@ -36,6 +36,9 @@ namespace BorderWars.Tests
             { 'P', typeof(Boss1) }, { 'M', typeof(Boss2) }, { 'Y', typeof(Boss3) }, { 'Z', typeof(Boss4) },
         };
 
+        /// <summary>
+        /// The ship's fire (A held) kills an enemy in its way, for the enemy's points.
+        /// </summary>
         [Fact]
         public void AShotEnemyDiesForItsPoints()
         {
@@ -394,6 +397,31 @@ namespace BorderWars.Tests
                 finally
                 {
                     Play.Release(Keys.Space);
+                    Leave(level);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Gateways, the plain one and the death gateway, open while the boss overlaps their
+        /// column: only the bottom 27 of their 135 pixels stay solid.
+        /// </summary>
+        [Fact]
+        public void GatewaysOpenWhileTheBossPassesThem()
+        {
+            GameThread.Run(() =>
+            {
+                Level level = Enter(Write((30, 10, 'Y'), (30, 16, 'j'), (31, 22, 'N')));
+                try
+                {
+                    Enemy gateway = Enemies(level).OfType<GatewayEnemy>().Single();
+                    Enemy deathGateway = Enemies(level).OfType<DeathGatewayEnemy>().Single();
+                    Play.Until(() => level.CameraPosition >= 150, 120);
+                    Assert.Equal(27, gateway.CollisionBoundingRectangle.Height);
+                    Assert.Equal(27, deathGateway.CollisionBoundingRectangle.Height);
+                }
+                finally
+                {
                     Leave(level);
                 }
             });
