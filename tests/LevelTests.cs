@@ -416,9 +416,10 @@ namespace BorderWars.Tests
                 {
                     Enemy gateway = Enemies(level).OfType<GatewayEnemy>().Single();
                     Enemy deathGateway = Enemies(level).OfType<DeathGatewayEnemy>().Single();
-                    Play.Until(() => level.CameraPosition >= 150, 120);
-                    Assert.Equal(27, gateway.CollisionBoundingRectangle.Height);
-                    Assert.Equal(27, deathGateway.CollisionBoundingRectangle.Height);
+                    // Past the first frames, where a closing gate is still low as well.
+                    Play.Until(() => level.CameraPosition >= 250, 120);
+                    Assert.True(Play.Until(() => gateway.CollisionBoundingRectangle.Height == 27
+                        && deathGateway.CollisionBoundingRectangle.Height == 27, 120));
                 }
                 finally
                 {
