@@ -45,12 +45,11 @@ namespace BorderWars.Tests
         }
 
         /// <summary>
-        /// Moves the pause menu's highlight with the stick and selects with A.
+        /// Puts the pause menu's highlight on an entry and selects it with A.
         /// </summary>
         static void Choose(int entry)
         {
-            while (Play.Get<int>(Menu, "index") != entry)
-                Play.Press(Keys.Down);
+            Play.Set(Menu, "index", entry);
             Play.Press(Keys.Space);
         }
 

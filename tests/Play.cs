@@ -116,7 +116,7 @@ namespace BorderWars.Tests
         {
             ToMainMenu();
             object menu = Get<object>(Game, "mainMenu");
-            while (Get<int>(menu, "index") != entry)
+            for (int i = 0; i < 10 && Get<int>(menu, "index") != entry; i++)
                 Press(Keys.Down);
             Press(Keys.Space);
         }

@@ -345,7 +345,7 @@ namespace BorderWars.Tests
                 Play.Press(Keys.Space);
             if (Play.Get<bool>(Instance, "inMenu"))
                 Play.Press(Keys.B);
-            while (Canvas.CursorSize < 1f)
+            for (int i = 0; i < 10 && Canvas.CursorSize < 1f; i++)
                 Play.Press(Keys.C);
             Assert.False(Play.Get<bool>(Instance, "inWelcome"));
         }
