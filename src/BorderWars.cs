@@ -210,7 +210,7 @@ namespace BorderWars
             {
                 this.LoadContentThread();
             };
-            Thread thread = new Thread(() => { try { start(); } catch (Exception e) { Console.WriteLine("LOADER: " + e); } });
+            Thread thread = new Thread(start);
 
             thread.Start();
         }

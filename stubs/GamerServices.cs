@@ -100,13 +100,11 @@ namespace Microsoft.Xna.Framework.GamerServices
     }
 
     /// <summary>
-    /// A local profile named after the machine's user.
+    /// A local profile, always signed in.
     /// </summary>
     public class Gamer
     {
         static readonly SignedInGamerCollection signedInGamers = new SignedInGamerCollection();
-
-        public string Gamertag = Environment.UserName;
 
         public static SignedInGamerCollection SignedInGamers
         {
