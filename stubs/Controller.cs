@@ -73,14 +73,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         public void Update()
         {
-            Update(Keyboard.GetState());
-        }
-
-        /// <summary>
-        /// Sets the buttons and axes from the keys held in the given keyboard state.
-        /// </summary>
-        public void Update(KeyboardState keys)
-        {
+            KeyboardState keys = Keyboard.GetState();
             for (int button = 0; button < buttonKeys.Length; button++)
             {
                 bool down = false;
