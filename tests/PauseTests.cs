@@ -19,22 +19,13 @@ namespace BorderWars.Tests
         }
 
         /// <summary>
-        /// A new game played into its first level: the ship builder saved and left with Start and
-        /// A, the save, and A on the stage title.
+        /// A new game played into its first level, as the stage title's tests play it.
         /// </summary>
         static void ToLevel()
         {
             MediaPlayer.Volume = 1f;
-            Play.NewGame();
-            Assert.Equal(GameState.Screens.ShipBuilder, GameState.CurrentScreen);
-            Play.Set(Play.Get<ShipBuilder.ShipBuilder>(Play.Game, "shipBuilder"), "inWelcome", false);
-            Play.Frames(2);
-            Play.Press(Keys.Enter);
-            Play.Press(Keys.Space);
-            Assert.True(Play.Until(() => GameState.CurrentScreen == GameState.Screens.LevelTitle));
-            Assert.True(Play.Until(() => GameState.CurrentLevel.IsLoaded && Play.Get<float>(Play.Game, "transitionTimer") <= 0, 1800));
-            Play.Press(Keys.Space);
-            Assert.Equal(GameState.Screens.Game, GameState.CurrentScreen);
+            PlayTests.ToStageTitle();
+            PlayTests.PlayFromStageTitle();
         }
 
         static void Pause()

@@ -26,7 +26,7 @@ namespace BorderWars.Tests
         /// New Game, then the ship builder's welcome (A), Start and its confirm (A): the game is
         /// saved and the stage title of level 00 shows.
         /// </summary>
-        static void ToStageTitle()
+        internal static void ToStageTitle()
         {
             Play.NewGame();
             Play.Press(Keys.Space);
@@ -38,7 +38,7 @@ namespace BorderWars.Tests
         /// <summary>
         /// From the stage title, A once the level is loaded and the title's wait is over.
         /// </summary>
-        static void PlayFromStageTitle()
+        internal static void PlayFromStageTitle()
         {
             Assert.True(Play.Until(() => Level.IsLoaded && Play.Get<float>(Play.Game, "transitionTimer") <= 0));
             Play.Press(Keys.Space);
