@@ -53,9 +53,10 @@ namespace BorderWars
             this.texture = texture;
             this.frameTime = frameTime;
             this.isLooping = isLooping;
-            // Assumes square frames laid side by side, so a 256x64 strip gives 4 frames.
+            // Assumes square frames laid side by side, so a 256x64 strip gives 4 frames; a texture
+            // taller than wide is one frame.
             if(texture != null)
-                frames = texture.Width / texture.Height;
+                frames = System.Math.Max(1, texture.Width / texture.Height);
             else
                 frames = 0;
         }

@@ -90,9 +90,11 @@ namespace BorderWars
                 return;
 
             // Process passing time.
-            while(time > Animation.FrameTime)
+            // A non-looping animation stops on its last frame, so its time runs on there.
+            while(time > Animation.FrameTime && (Animation.IsLooping || frameIndex < animation.FrameCount - 1))
             {
-                time -= Animation.FrameTime;
+                // A frame time of zero shows each frame for one draw.
+                time = Animation.FrameTime > 0 ? time - Animation.FrameTime : 0;
 
                 // Advance the frame index; looping or clamping as appropriate.
                 if (Animation.IsLooping)

@@ -223,7 +223,8 @@ namespace BorderWars
                 Char c = str[i];
                 try
                 {
-                    txts.Add((Texture2D)alphabet[c]);
+                    // A character with no glyph is looked up as null and takes the space's glyph.
+                    txts.Add((Texture2D)(alphabet[c] ?? alphabet[' ']));
                 }
                 catch (System.ArgumentNullException)
                 {
@@ -298,7 +299,7 @@ namespace BorderWars
                         currentLine++;
                         // Each new line is justified separately, starting from the character after
                         // the break.
-                        currentPosition.X = getJustifiedXPosition(justification, bounds, str, breaks, i, currentLine, scale);
+                        currentPosition.X = getJustifiedXPosition(justification, bounds, str, breaks, i + 1, currentLine, scale);
                         // Line height is the first glyph's height plus 20% spacing, for every
                         // line.
                         currentPosition.Y += (str.Textures[0].Height * scale * 1.2f); // moves down

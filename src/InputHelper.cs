@@ -254,6 +254,10 @@ namespace BorderWars
             OnYButtonPressed = null;
             OnYButtonDown = null;
 
+            OnXButtonUp = null;
+            OnXButtonPressed = null;
+            OnXButtonDown = null;
+
             OnLBButtonUp = null;
             OnLBButtonPressed = null;
             OnLBButtonDown = null;
@@ -266,6 +270,18 @@ namespace BorderWars
             OnStartButtonPressed = null;
             OnStartButtonDown = null;
 
+            OnLeftTriggerUp = null;
+            OnLeftTriggerPressed = null;
+            OnLeftTriggerDown = null;
+
+            OnRightTriggerUp = null;
+            OnRightTriggerPressed = null;
+            OnRightTriggerDown = null;
+
+            OnXboxButtonUp = null;
+            OnXboxButtonPressed = null;
+            OnXboxButtonDown = null;
+
             aButtonPressing = false;
             bButtonPressing = false;
             yButtonPressing = false;
@@ -273,6 +289,9 @@ namespace BorderWars
             lbButtonPressing = false;
             rbButtonPressing = false;
             startButtonPressing = false;
+            leftTriggerPressing = false;
+            rightTriggerPressing = false;
+            xboxButtonPressing = false;
         }
     }
 }

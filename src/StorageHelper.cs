@@ -118,7 +118,7 @@ namespace BorderWars
                             // A missing completion file leaves ArcadeAvailable unchanged.
                             if (File.Exists(filename))
                             {
-                                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                                using FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                                 XmlSerializer serializer = new XmlSerializer(typeof(bool));
                                 bool arcadeAvailable = (bool)serializer.Deserialize(stream);
                                 GameState.ArcadeAvailable = arcadeAvailable;
@@ -201,7 +201,7 @@ namespace BorderWars
 
                             String filename = Path.Combine(container.Path, "BorderWarsCompletion.dat");
                             // FileMode.Create truncates the old file so stale bytes do not remain.
-                            FileStream stream = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
+                            using FileStream stream = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
                             XmlSerializer serializer = new XmlSerializer(typeof(bool));
                             serializer.Serialize(stream, GameState.ArcadeAvailable);
                             stream.Close();
@@ -283,7 +283,7 @@ namespace BorderWars
                             container = device.OpenContainer("Saved Ship");
                             String filename = Path.Combine(container.Path, "BorderWarsShip.dat");
                             // Save PlayerImage
-                            FileStream stream = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
+                            using FileStream stream = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
                             Color[] colors = new Color[GameState.PlayerImage.Height * GameState.PlayerImage.Width];
                             GameState.PlayerImage.GetData<Color>(colors);
                             // Four bytes per pixel in R, G, B, A order; loading reads the same
@@ -300,7 +300,7 @@ namespace BorderWars
 
                             filename = Path.Combine(container.Path, "BorderWarsGame.dat");
                             // Save Game State
-                            FileStream stream2 = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
+                            using FileStream stream2 = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
                             // The upgrade types are passed as extra types so the serializer can
                             // write upgrade subclasses stored in the state.
                             XmlSerializer serializer2 = new XmlSerializer(typeof(GameState), Upgrades.Upgrade.GetUpgradeTypes().ToArray());
@@ -388,7 +388,7 @@ namespace BorderWars
                             String filename = Path.Combine(container.Path, "BorderWarsCompletion.dat");
                             if (File.Exists(filename))
                             {
-                                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                                using FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                                 XmlSerializer serializer = new XmlSerializer(typeof(bool));
                                 bool arcadeAvailable = (bool)serializer.Deserialize(stream);
                                 GameState.ArcadeAvailable = arcadeAvailable;
@@ -484,7 +484,7 @@ namespace BorderWars
                             String filename = Path.Combine(container.Path, "BorderWarsGame.dat");
                             if (File.Exists(filename))
                             {
-                                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                                using FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                                 // Must use the same extra types as the save or stored upgrades
                                 // cannot be read back.
                                 XmlSerializer serializer = new XmlSerializer(typeof(GameState), Upgrades.Upgrade.GetUpgradeTypes().ToArray());
@@ -521,14 +521,14 @@ namespace BorderWars
                             String filename = Path.Combine(container.Path, "BorderWarsShip.dat");
                             if (File.Exists(filename))
                             {
-                                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                                using FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                                 // Reads a fixed 512 by 512 image, so the saved picture must be
                                 // that size for SetData to accept it.
                                 Color[] colors = new Color[512*512];
                                 for (int i = 0; i < colors.Length; i++)
                                 {
                                     byte[] bs = new byte[4];
-                                    stream.Read(bs, 0, 4);
+                                    stream.ReadExactly(bs, 0, 4);
                                     colors[i] = new Color(bs[0],bs[1],bs[2],bs[3]);
                                 }
                                 GameState.PlayerImage.SetData<Color>(colors);
@@ -564,7 +564,7 @@ namespace BorderWars
                             String filename = Path.Combine(container.Path, "BorderWarsCompletion.dat");
                             if (File.Exists(filename))
                             {
-                                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                                using FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                                 XmlSerializer serializer = new XmlSerializer(typeof(bool));
                                 bool arcadeAvailable = (bool)serializer.Deserialize(stream);
                                 GameState.ArcadeAvailable = arcadeAvailable;

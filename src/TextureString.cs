@@ -48,7 +48,8 @@ namespace BorderWars
             if (tw == text.Length-1)
                 return new int[] { tw };
 
-            breaks.Add(str);
+            // A first line with no space in it breaks at its last character that fits.
+            breaks.Add(str >= 0 ? str : tw);
             while (tw < text.Length)
             {
                 // Each next line starts from the previous break and advances one line's worth of
@@ -56,10 +57,12 @@ namespace BorderWars
                 tw = (int)MathHelper.Clamp((float)breaks[breaks.Count - 1] + (int)width/((float)textures[0].Width * scale * 0.6f), 0, text.Length );
 
                 str = text.LastIndexOf(" ", tw, tw - breaks[breaks.Count-1]);
+                if (str < 0)
+                    str = tw;
                 
-                // A break is only recorded when a space was found and the line did not run to the
-                // end of the text.
-                if (str >= 0 && tw != text.Length)
+                // A break is recorded where the line did not run to the end of the text: at its
+                // last space, or at its last character when it has no space.
+                if (tw != text.Length)
                 {
                     breaks.Add(str);
                 }

@@ -105,12 +105,11 @@ namespace BorderWars
         /// <param name="spriteBatch">The SpriteBatch to redraw it in.</param>
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            // Only a rectangle that is not at the origin overrides the scale.
-            if (rectangle.X > 0 || rectangle.Y > 0)
+            // A given rectangle (not the (-1,-1,0,0) marker of none) overrides the scale.
+            if (rectangle != new Rectangle(-1, -1, 0, 0))
             {
-                // Integer division: a 48-pixel rectangle over a 32-pixel frame gives a scale of 1,
-                // not 1.5.
-                scale = new Vector2(rectangle.Width / sprite.Animation.FrameWidth, rectangle.Height / sprite.Animation.FrameHeight);
+                // A 48-pixel rectangle over a 32-pixel frame gives a scale of 1.5.
+                scale = new Vector2((float)rectangle.Width / sprite.Animation.FrameWidth, (float)rectangle.Height / sprite.Animation.FrameHeight);
             }
             sprite.Draw(gameTime, spriteBatch, position, origin, SpriteEffects.None, Color.White, rotation, scale);
             // The animation does not loop, so the effect turns itself off after its last frame.

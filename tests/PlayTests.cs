@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -108,6 +109,29 @@ namespace BorderWars.Tests
                 PlayFromStageTitle();
                 Assert.True(Level.Player.IsAlive);
                 Assert.True(Level.TimeRemaining > TimeSpan.FromMinutes(2.9));
+            });
+        }
+
+        [Fact]
+        public void TheStageTitleDrawsAnySubtitleWrappedInItsBox()
+        {
+            GameThread.Run(() =>
+            {
+                ToStageTitle();
+                Assert.True(Play.Until(() => Level.IsLoaded));
+                // A quote mark or a percent sign has no glyph; each draws as a space.
+                TextureString quoted = GraphicsHelper.GetTextureString("\"Quoted\" 100%");
+                Assert.Same(GraphicsHelper.alphabet[' '], quoted.Textures[0]);
+                Play.Set(Level, "displaySubtitle", quoted);
+                Play.Frames(2);
+
+                // A word longer than a line is cut where the line ends.
+                TextureString word = GraphicsHelper.GetTextureString(new string('W', 60));
+                Task<int[]> breaks = Task.Run(() => word.GetLineBreaks(300, .5f));
+                Assert.True(breaks.Wait(10000));
+                Assert.True(breaks.Result.Length > 1 && breaks.Result[0] > 0);
+                Play.Set(Level, "displaySubtitle", word);
+                Play.Frames(2);
             });
         }
 
@@ -239,6 +263,9 @@ namespace BorderWars.Tests
                 bool beamed = Play.Until(() => Effects().Any(e => TextureOf(e) == Texture("Beam")), 30);
                 Play.Release(Keys.X);
                 Assert.True(beamed);
+                // The beam is drawn as wide as it reaches, to the right of the screen.
+                object beam = Effects().First(e => TextureOf(e) == Texture("Beam"));
+                Assert.Equal(Play.Get<Rectangle>(beam, "rectangle").Width, Play.Get<Vector2>(beam, "scale").X * Play.Get<Animation>(beam, "animation").FrameWidth, 1);
             });
         }
 

@@ -60,6 +60,9 @@ namespace BorderWars.Tests
                 Assert.Equal(GameState.Screens.LevelTitle, GameState.CurrentScreen);
                 Assert.Same(canvas.Image, GameState.PlayerImage);
                 Assert.Equal(Color.Black, Builder.Pixel(GameState.PlayerImage, start));
+                // The builder's trigger no longer sizes its brush.
+                Play.Press(Keys.Z);
+                Assert.Equal(1f, canvas.CursorSize);
             });
         }
 

@@ -238,7 +238,7 @@ namespace BorderWars.ShipBuilder
                     int patternPoint = i * pattern.Width + j;
                     // Writes only pixels inside the canvas row being drawn, so a pattern that
                     // hangs over an edge is cut off instead of wrapping onto the next row.
-                    if (initial > 0 && initial >= (patternOffset.Y + i) * width + 1 && initial < (patternOffset.Y + i + 1) * width &&
+                    if (initial >= 0 && initial >= (patternOffset.Y + i) * width && initial < (patternOffset.Y + i + 1) * width &&
                         initial < width * height)
                     {
                         // Transparent pattern pixels keep the colour already on the canvas.
