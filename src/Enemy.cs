@@ -138,8 +138,8 @@ namespace BorderWars
 		Vector2 previousPosition = Vector2.Zero;
 
 		/// <summary>
-		/// The damage argument is not stored. Collision damage starts at 10 and points at 50 until
-		/// a subclass changes them.
+		/// Collision damage starts at the damage argument and points at 50 until a subclass changes
+		/// them.
 		/// </summary>
 		public Enemy(Level level, Vector2 position, string spriteSet, int hp, float damage, float speed)
 		{
@@ -157,7 +157,7 @@ namespace BorderWars
 			this.position = position;
 			this.hp = hp;
 			points = 50;
-			this.collisionDamage = 10;
+			this.collisionDamage = (int)damage;
 			this.e = speed;
 
 			LoadContent(spriteSet);

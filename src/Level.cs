@@ -225,7 +225,7 @@ namespace BorderWars
 
             // The level file and its content load on a separate thread, so the constructor returns
             // at once. Until loading finishes, IsLoaded is false and Player may be null, and
-            // Update and Draw return early while Player is null.
+            // Update and Draw return early while IsLoaded is false.
             ThreadStart ts = new ThreadStart(LoadContent);
             Thread t = new Thread(new ThreadStart(ts));
             t.Start();
@@ -930,9 +930,9 @@ namespace BorderWars
                         intersectAmt = Math.Max(intersect.Length(),
                             enemy.BottomLeaderBox.GetIntersectionDepth(n.CollisionBoundingRectangle).Length());
 
-                        // Because the comparison is >= and the best starts at 0, ties go to the
-                        // later enemy in the list.
-                        if (intersectAmt >= bestDist)
+                        // Only an overlapping candidate counts. Because the comparison is >=,
+                        // ties go to the later enemy in the list.
+                        if (intersectAmt > 0.0f && intersectAmt >= bestDist)
                         {
                             bestDist = intersectAmt;
                             bestLeader = (FlockEasyEnemy) n;
@@ -984,7 +984,7 @@ namespace BorderWars
             GameTime gameTime, bool paused)
         {
             // if the level has not finished loading
-            if (Player == null)
+            if (!isLoaded)
                 return;
 
             // Pause while the player is dead or time is expired.
@@ -1481,8 +1481,8 @@ namespace BorderWars
         /// </summary>
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            // return if player has no loaded yet
-            if (Player == null)
+            // return if the level has not loaded yet
+            if (!isLoaded)
                 return;
             // Draw background layers
             spriteBatch.Begin();

@@ -333,8 +333,8 @@ namespace BorderWars
                         Vector2 depth = bounds.GetIntersectionDepth(tileBounds);
                         if (depth != Vector2.Zero)
                         {
-                            // damage tile
-                            if (x >= 0 && x < level.Tiles.GetLength(0) && y >= 0 && y < level.Tiles.GetLength(1))
+                            // damage tile, unless the ship is dead (an earlier tile can kill it)
+                            if (isAlive && x >= 0 && x < level.Tiles.GetLength(0) && y >= 0 && y < level.Tiles.GetLength(1))
                             {
                                 // Counts as attack damage, so AttackDefense applies. Zeroing it
                                 // stops repeat contacts with this tile from dealing more.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BorderWars.Enemies;
 using BorderWars.Items;
 using Microsoft.Xna.Framework;
@@ -67,29 +68,29 @@ namespace BorderWars.Tests
         /// drops.
         /// </summary>
         [Theory]
-        [InlineData('a', true, true, 10, "HealthPickup")]
+        [InlineData('a', true, true, 30, "HealthPickup")]
         [InlineData('b', true, true, 10, "BombPickup HealthPickup")]
         [InlineData('c', true, true, 10, "HealthPickup")]
-        [InlineData('d', true, true, 10, "HealthPickup")]
-        [InlineData('e', true, true, 10, "HealthPickup")]
+        [InlineData('d', true, true, 15, "HealthPickup")]
+        [InlineData('e', true, true, 20, "HealthPickup")]
         [InlineData('f', true, true, 10, "HealthPickup")]
-        [InlineData('g', true, true, 10, "HealthPickup")]
-        [InlineData('h', true, true, 10, "HealthPickup")]
+        [InlineData('g', true, true, 20, "HealthPickup")]
+        [InlineData('h', true, true, 50, "HealthPickup")]
         [InlineData('i', false, false, 35, "HealthPickup")]
         [InlineData('j', false, false, 0, "HealthPickup")]
         [InlineData('l', true, true, 10, "HealthPickup")]
-        [InlineData('m', true, true, 10, "HealthPickup MissilePickup")]
+        [InlineData('m', true, true, 15, "HealthPickup MissilePickup")]
         [InlineData('o', true, true, 30, "BoostPickup HealthPickup")]
         [InlineData('r', false, false, 10, "HealthPickup")]
-        [InlineData('t', false, true, 10, "HealthPickup HealthPickup")]
+        [InlineData('t', false, true, 5, "HealthPickup HealthPickup")]
         [InlineData('u', true, true, 10, "HealthPickup")]
-        [InlineData('v', true, true, 10, "HealthPickup")]
-        [InlineData('w', true, true, 10, "HealthPickup")]
-        [InlineData('x', true, true, 10, "HealthPickup")]
-        [InlineData('y', true, true, 10, "HealthPickup")]
-        [InlineData('z', true, true, 10, "HealthPickup")]
-        [InlineData('=', false, true, 10, "HealthPickup HealthPickup")]
-        [InlineData('T', false, true, 10, "HealthPickup HealthPickup")]
+        [InlineData('v', true, true, 20, "HealthPickup")]
+        [InlineData('w', true, true, 30, "HealthPickup")]
+        [InlineData('x', true, true, 3, "HealthPickup")]
+        [InlineData('y', true, true, 15, "HealthPickup")]
+        [InlineData('z', true, true, 25, "HealthPickup")]
+        [InlineData('=', false, true, 5, "HealthPickup HealthPickup")]
+        [InlineData('T', false, true, 5, "HealthPickup HealthPickup")]
         public void EachEnemyCharacterSpawnsAnEnemyThatPlaysItsPart(char c, bool moves, bool shoots, int contactDamage, string drops)
         {
             GameThread.Run(() =>
@@ -442,6 +443,87 @@ namespace BorderWars.Tests
                     Assert.True(Play.Until(() => GameState.PlayerHP < 100, 300));
                     Assert.Equal(90, GameState.PlayerHP);
                     Assert.True(level.Player.BoundingRectangle.Right <= 30 * 32);
+                }
+                finally
+                {
+                    Leave(level);
+                }
+            });
+        }
+
+        /// <summary>
+        /// A flock enemy fires on its own timer alone: with that timer held off, it fires no shot,
+        /// whatever FlockEnemy's own timer reads.
+        /// </summary>
+        [Theory]
+        [InlineData('f')]
+        [InlineData('g')]
+        [InlineData('h')]
+        public void AFlockEnemyFiresOnlyOnItsOwnTimer(char c)
+        {
+            GameThread.Run(() =>
+            {
+                Level level = Enter(Write(Cell(20, 12, c)));
+                try
+                {
+                    // Kept playing wherever it swarms to.
+                    Enemy enemy = Enemies(level).Single();
+                    enemy.UpdateOffScreen = true;
+                    Play.Set(enemy, "attackDelay", 10f);
+                    typeof(FlockEnemy).GetField("attackDelay", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(enemy, 0.05f);
+                    Play.Frames(20);
+                    Assert.True(enemy.IsActive);
+                    Assert.DoesNotContain(EnemyShots(level), p => p.IsActive);
+                }
+                finally
+                {
+                    Leave(level);
+                }
+            });
+        }
+
+        /// <summary>
+        /// A flock member follows only a member in its leader boxes: one far off to its left is no
+        /// leader.
+        /// </summary>
+        [Fact]
+        public void AFlockMemberWithNoneInItsLeaderBoxesHasNoLeader()
+        {
+            GameThread.Run(() =>
+            {
+                Play.ToMainMenu();
+                Level level = Load(Write((10, 5, 'f'), (40, 20, 'f')));
+                try
+                {
+                    Assert.Null(level.CheckLeader((FlockEnemy)Enemies(level)[1]));
+                }
+                finally
+                {
+                    level.Dispose();
+                }
+            });
+        }
+
+        /// <summary>
+        /// A ship killed by the first of two damage tiles it overlaps loses one life, and the second
+        /// tile does not hurt the next one.
+        /// </summary>
+        [Fact]
+        public void ADamageTileThatKillsTheShipEndsTheTilesHitsOnIt()
+        {
+            GameThread.Run(() =>
+            {
+                Level level = Enter(Write((30, 14, '^'), (30, 15, '^')));
+                try
+                {
+                    GameState.Lives = 5;
+                    GameState.PlayerHP = 5;
+                    // The ship's 32 x 16 box across the line between the two tiles.
+                    level.Player.Position = new Vector2(30 * 32 + 16, 15 * 24);
+                    Play.Frame();
+                    Assert.False(level.Player.IsAlive);
+                    Assert.Equal(4, GameState.Lives);
+                    Assert.Equal(100, GameState.PlayerHP);
                 }
                 finally
                 {

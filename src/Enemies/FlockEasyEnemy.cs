@@ -70,7 +70,7 @@ namespace BorderWars.Enemies
                     this.attackDelay = 3.0f;
                     this.DoAttack();
                 }
-                base.Update(gameTime);
+                enemyUpdate(gameTime);
             }
             
         }

@@ -115,6 +115,14 @@ namespace BorderWars.Enemies
         }
 
         /// <summary>
+        /// Enemy.Update alone, for the subclasses that run their own flocking and attack.
+        /// </summary>
+        protected void enemyUpdate(GameTime gameTime)
+        {
+            base.Update(gameTime);
+        }
+
+        /// <summary>
         /// Draws the flock enemy.
         /// </summary>
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)

@@ -59,8 +59,8 @@ namespace BorderWars.Enemies
         /// <param name="gameTime">The GameTime for the current frame.</param>
         public override void Update(GameTime gameTime)
         {
-            // This repeats FlockEnemy.Update with its own fields, so base.Update below goes to
-            // FlockEnemy.Update, which runs the flocking and attack logic of FlockEnemy as well.
+            // This repeats FlockEnemy.Update with its own fields, so it ends in Enemy.Update, not
+            // in FlockEnemy.Update, which would run the flocking and attack a second time.
             if (IsOnScreen())
             {
                 float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -89,7 +89,7 @@ namespace BorderWars.Enemies
                     DoAttack();
                 }
 
-                base.Update(gameTime);
+                enemyUpdate(gameTime);
             }
         }
     }

@@ -67,7 +67,7 @@ namespace BorderWars.Enemies
                     this.attackDelay = 2.5f;
                     this.DoAttack();
                 }
-                base.Update(gameTime);
+                enemyUpdate(gameTime);
             }
             
         }
