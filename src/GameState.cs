@@ -478,7 +478,7 @@ namespace BorderWars
                 instance.bombs = (int)MathHelper.Clamp((float)instance.bombs, 0f, 3f);
                 if (instance.bombs == 0)
                 {
-                    CurrentSpecialWeapon = -1;
+                    CurrentSpecialWeapon = CurrentSpecialWeapon;
                 }
             }
         }
@@ -497,7 +497,7 @@ namespace BorderWars
                 instance.missiles = (int)MathHelper.Clamp((float)instance.missiles, 0f, 9f);
                 if (instance.missiles == 0)
                 {
-                    CurrentSpecialWeapon = -1;
+                    CurrentSpecialWeapon = CurrentSpecialWeapon;
                 }
             }
         }
@@ -516,7 +516,7 @@ namespace BorderWars
                 instance.boosts = (int)MathHelper.Clamp((float)instance.boosts, 0f, 3f);
                 if (instance.boosts == 0)
                 {
-                    CurrentSpecialWeapon = -1;
+                    CurrentSpecialWeapon = CurrentSpecialWeapon;
                 }
             }
         }

@@ -176,8 +176,11 @@ namespace BorderWars.Tests
                 FireSpecial(() => GameState.Bombs == 0);
                 Assert.Contains(Shots(), s => TextureOf(s) == Texture("PlayerBomb"));
 
-                // The last bomb gone, RB goes on from the start: missiles, then boosts.
+                // The last bomb gone, the selection moves on to the boosts; RB goes round through
+                // the missiles back to them.
+                Assert.Equal((int)GameState.SpecialWeaponTypes.Boost, GameState.CurrentSpecialWeapon);
                 Play.Press(Keys.E);
+                Assert.Equal((int)GameState.SpecialWeaponTypes.Missile, GameState.CurrentSpecialWeapon);
                 Play.Press(Keys.E);
                 Assert.Equal((int)GameState.SpecialWeaponTypes.Boost, GameState.CurrentSpecialWeapon);
                 FireSpecial(() => GameState.Boosts == 0);
@@ -212,9 +215,9 @@ namespace BorderWars.Tests
                 // Past the last type it wraps to the first one with stock.
                 GameState.CurrentSpecialWeapon += 1;
                 Assert.Equal((int)GameState.SpecialWeaponTypes.Bomb, GameState.CurrentSpecialWeapon);
-                // Running out of the selected weapon leaves none selected.
+                // Running out of the selected weapon moves the selection on to one with stock.
                 GameState.Bombs = 0;
-                Assert.Equal(-1, GameState.CurrentSpecialWeapon);
+                Assert.Equal((int)GameState.SpecialWeaponTypes.Boost, GameState.CurrentSpecialWeapon);
                 // With no stock at all nothing can be selected.
                 GameState.Boosts = 0;
                 GameState.CurrentSpecialWeapon = (int)GameState.SpecialWeaponTypes.Boost;
