@@ -206,8 +206,10 @@ namespace BorderWars.Enemies
                                 {
                                     attacking = true;
                                     rotation = 0;
-                                    // Restores the full-frame collision box for the next cycle.
+                                    // Restores the full-frame collision box and the contact damage
+                                    // for the next cycle.
                                     collisionLocalBounds = new Rectangle(0, 0, runAnimation.FrameWidth, runAnimation.FrameHeight);
+                                    collisionDamage = 20;
                                 }
                             }
                         }

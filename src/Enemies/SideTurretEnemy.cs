@@ -12,10 +12,10 @@ namespace BorderWars.Enemies
             : base(level, position)
         {
             this.rotation = (float)(Math.PI * 1.5);
-            // Width and height are swapped on the collision box because the sprite is rotated by
-            // 270 degrees.
+            // Width and height are swapped on both boxes because the sprite is rotated by 270
+            // degrees.
             this.collisionLocalBounds = new Rectangle(16, 0, runAnimation.FrameHeight, runAnimation.FrameWidth);
-            this.attackLocalBounds = new Rectangle(16, 0, runAnimation.FrameWidth, runAnimation.FrameHeight);
+            this.attackLocalBounds = new Rectangle(16, 0, runAnimation.FrameHeight, runAnimation.FrameWidth);
         }
 
         protected override void DoAttack()

@@ -50,14 +50,16 @@ namespace BorderWars.Enemies
 		}
 
 		/// <summary>
-		/// base.Update is not called here, so no tile collision runs and collisionTimer is not
-		/// counted down.
+		/// base.Update is not called here, so no tile collision runs; collisionTimer is counted
+		/// down here instead.
 		/// </summary>
 		public override void Update(GameTime gameTime)
 		{
 			// Update attack delay.
 			var time = (float)gameTime.ElapsedGameTime.TotalSeconds;
 			attackDelay -= time;
+			if (collisionTimer > 0.0f)
+				collisionTimer -= time;
 
 			// Calculate aim vector used in draw.
 			float x = level.Player.Position.X - position.X;

@@ -120,6 +120,11 @@ namespace BorderWars.Upgrades
 			return obj.GetType() == this.GetType();
 		}
 
+		public override int GetHashCode()
+		{
+			return this.GetType().GetHashCode();
+		}
+
 		/// <summary>
 		/// Collects every concrete class in this assembly assignable to Upgrade. That includes
 		/// Upgrade itself, because it is not abstract.
