@@ -37,6 +37,10 @@ namespace BorderWars.Enemies
         }
         public override void Update(GameTime gameTime)
         {
+            // Counts down the contact cooldown, as Enemy.Update would.
+            if (collisionTimer > 0.0f)
+                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+
             // rotation takes the angle before this frame's step, so the sprite trails the firing
             // angle by one frame.
             rotation = angle;

@@ -85,6 +85,10 @@ namespace BorderWars.Enemies
 
         public override void Update(GameTime gameTime)
         {
+            // Counts down the contact cooldown, as Enemy.Update would.
+            if (collisionTimer > 0.0f)
+                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+
             // Removing at i without stepping back skips the element that moves into slot i; it is
             // checked on the next frame instead.
             for (var i = 0; i < enemiesSpawned.Count; i++)

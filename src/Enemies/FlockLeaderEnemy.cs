@@ -25,6 +25,10 @@ namespace BorderWars.Enemies
         }
         public override void Update(GameTime gameTime)
         {
+            // Counts down the contact cooldown, as Enemy.Update would.
+            if (collisionTimer > 0.0f)
+                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+
             // Get player state
             if (IsOnScreen())
             {
