@@ -86,6 +86,9 @@ namespace BorderWars.Tests
                 bool hpKeptBehindShields = true;
                 Assert.True(Fight(level, boss, () =>
                 {
+                    // The ship is kept whole: the boss's contact and shots, or the level's turret,
+                    // must not end the fight before its shields do.
+                    GameState.PlayerHP = GameState.MaxHP;
                     int shield = Play.Get<int>(boss, "currentShield");
                     if (phases.Count == 0 || phases[phases.Count - 1] != shield)
                     {
