@@ -406,7 +406,15 @@ namespace BorderWars
 		{
 			handleCollisions();
 
-			// Counts down the cooldown that reading CollisionDamage starts.
+			countDownCollisionTimer(gameTime);
+		}
+
+		/// <summary>
+		/// Counts down the cooldown that reading CollisionDamage starts. An override that skips
+		/// Enemy.Update calls this itself, or its contact hurts only once.
+		/// </summary>
+		protected void countDownCollisionTimer(GameTime gameTime)
+		{
 			if (collisionTimer > 0.0f)
 				collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
 		}

@@ -39,9 +39,7 @@ namespace BorderWars.Enemies
 
         public override void Update(GameTime gameTime)
         {
-            // Counts down the contact cooldown, as Enemy.Update would.
-            if (collisionTimer > 0.0f)
-                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            countDownCollisionTimer(gameTime);
 
             float time = (float)gameTime.ElapsedGameTime.TotalSeconds;
 

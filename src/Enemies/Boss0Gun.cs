@@ -37,9 +37,7 @@ namespace BorderWars.Enemies
         }
         public override void Update(GameTime gameTime)
         {
-            // Counts down the contact cooldown, as Enemy.Update would.
-            if (collisionTimer > 0.0f)
-                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            countDownCollisionTimer(gameTime);
 
             // rotation takes the angle before this frame's step, so the sprite trails the firing
             // angle by one frame.

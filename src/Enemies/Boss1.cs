@@ -145,9 +145,7 @@ namespace BorderWars.Enemies
 
         public override void Update(GameTime gameTime)
         {
-            // Counts down the contact cooldown, as Enemy.Update would.
-            if (collisionTimer > 0.0f)
-                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            countDownCollisionTimer(gameTime);
 
             // Moves at double speed while exposed or fleeing.
             if (currentShield < 0 || fleeing || currentShield >= 3)

@@ -85,9 +85,7 @@ namespace BorderWars.Enemies
 
         public override void Update(GameTime gameTime)
         {
-            // Counts down the contact cooldown, as Enemy.Update would.
-            if (collisionTimer > 0.0f)
-                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            countDownCollisionTimer(gameTime);
 
             // Removing at i without stepping back skips the element that moves into slot i; it is
             // checked on the next frame instead.

@@ -25,9 +25,7 @@ namespace BorderWars.Enemies
         }
         public override void Update(GameTime gameTime)
         {
-            // Counts down the contact cooldown, as Enemy.Update would.
-            if (collisionTimer > 0.0f)
-                collisionTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            countDownCollisionTimer(gameTime);
 
             // Get player state
             if (IsOnScreen())

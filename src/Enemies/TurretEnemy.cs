@@ -58,8 +58,7 @@ namespace BorderWars.Enemies
 			// Update attack delay.
 			var time = (float)gameTime.ElapsedGameTime.TotalSeconds;
 			attackDelay -= time;
-			if (collisionTimer > 0.0f)
-				collisionTimer -= time;
+			countDownCollisionTimer(gameTime);
 
 			// Calculate aim vector used in draw.
 			float x = level.Player.Position.X - position.X;
